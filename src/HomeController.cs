@@ -323,7 +323,7 @@ public class HomeController : MonoBehaviour
     /// <param name="refuseFlag">Whether the call is refused actively or passively.</param>
     public void RefuseCall(PhoneRefuse refuseFlag)
     {
-        Debug.Log("HomeController RefuseCall state = " + PhoneState.ANSWERING + " flag = " + refuseFlag);
+        Debug.Log("HomeController RefuseCall state = " + m_PhoneState + " flag = " + refuseFlag);
        
         // State is cleared before closing so a later end-call event cannot trigger a second
         // refusal.
