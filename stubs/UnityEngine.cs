@@ -138,7 +138,7 @@ namespace UnityEngine
 
         public void StopCoroutine(Coroutine routine) => Frames.coroutines.Remove(routine);
 
-        public void Invoke(string methodName, float time) => Frames.invokes.Add((this, methodName, Time.time + time));
+        public void Invoke(string methodName, float time) => Frames.invokes.Add((this, methodName, Time.now + time));
     }
 
     public sealed class Coroutine
@@ -161,7 +161,7 @@ namespace UnityEngine
                 if (!routine.MoveNext())
                     Frames.coroutines.Remove(this);
                 else
-                    due = routine.Current is WaitForSeconds wait ? Time.time + wait.m_Seconds : 0f;
+                    due = routine.Current is WaitForSeconds wait ? Time.now + wait.m_Seconds : 0f;
             }
         }
     }
@@ -270,9 +270,11 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
 
+        // Real time now, for waits that start between two frames.
+        internal static float now => (float)clock.Elapsed.TotalSeconds;
+
         internal static void Tick()
         {
-            float now = (float)clock.Elapsed.TotalSeconds;
             deltaTime = now - time;
             time = now;
         }
@@ -494,9 +496,9 @@ namespace UnityEngine
         public AudioClip clip;
         private float m_PlayTime = float.NegativeInfinity;
 
-        public bool isPlaying => clip != null && Time.time < m_PlayTime + clip.length;
+        public bool isPlaying => clip != null && Time.now < m_PlayTime + clip.length;
 
-        public void Play() => m_PlayTime = Time.time;
+        public void Play() => m_PlayTime = Time.now;
     }
 
     public class Animator : Behaviour

@@ -1,8 +1,10 @@
+using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
 using HVRCORE;
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 using UnityEngine.UI;
 using Xunit;
 
@@ -26,6 +28,8 @@ public class JobTests
         Ring();
         Assert.Equal("Ann 5550100", scene.home.m_InCallName.text + " " + scene.home.m_InCallNumber.text);
         Assert.Equal(HomeController.PhoneState.RINGING, scene.home.GetPhoneState());
+        Ring("{\"callerName\":\"Bob\"}");
+        Assert.Equal("Ann", scene.home.m_InCallName.text);
         scene.Execute("send handleEndCall");
         Ring("{}");
         Assert.Equal("Unknown caller 5550100", scene.home.m_InCallName.text + " " + scene.home.m_InCallNumber.text);
@@ -40,6 +44,7 @@ public class JobTests
         scene.Execute("send AnswerAnimation");
         Assert.True(scene.home.callingImage.gameObject.activeInHierarchy);
         Assert.Null(scene.home.m_Animator.state);
+        Stopwatch watch = Stopwatch.StartNew();
         Ring().Execute("click answer");
         Assert.Equal(new[] { "answerCall" }, Scene.Phone.calls);
         Assert.False(scene.home.callingImage.gameObject.activeInHierarchy);
@@ -48,7 +53,7 @@ public class JobTests
         scene.Execute("wait 1.1");
         Assert.Equal("00:01", scene.home.m_Time.text);
         Assert.True(scene.home.hoverImage.gameObject.activeInHierarchy);
-        Assert.InRange(scene.home.hoverImage.fillAmount, 0.06f + 1.1f / 60f * 0.88f, 0.06f + 1.3f / 60f * 0.88f);
+        Assert.InRange(scene.home.hoverImage.fillAmount, 0.06f + 1.1f / 60f * 0.88f, 0.06f + (float)watch.Elapsed.TotalSeconds / 60f * 0.88f);
     }
 
     [Fact]
@@ -90,7 +95,7 @@ public class JobTests
     {
         scene.Execute("wait 0.3");
         float x = scene.home.callingImage.transform.localPosition.x;
-        Assert.InRange(x, -322f, 0f);
+        Assert.InRange(x, -322f, -1f);
         Ring().Execute("click answer");
         x = scene.home.callingImage.transform.localPosition.x;
         scene.Execute("wait 0.1");
