@@ -145,7 +145,16 @@ public class Scene
         string line;
         while (!Phone.finished && (line = Console.ReadLine()) != null)
         {
-            Console.WriteLine(scene.Execute(line) ? scene.Screen() : "unknown: " + line);
+            bool known;
+            try
+            {
+                known = scene.Execute(line);
+            }
+            catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException)
+            {
+                known = false;
+            }
+            Console.WriteLine(known ? scene.Screen() : "unknown: " + line);
         }
     }
 }

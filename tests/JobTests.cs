@@ -157,10 +157,13 @@ public class JobTests
     [Fact]
     public void EyeCamerasAndYawReset()
     {
-        Camera eye = HVRLayoutCore.m_RightCamObj.GetComponent<Camera>();
-        Assert.Equal(~(1 << 5), eye.cullingMask);
-        Assert.Equal(CameraClearFlags.Color, eye.clearFlags);
-        Assert.Equal(Color.black, eye.backgroundColor);
+        foreach (Transform eyeObject in new[] { HVRLayoutCore.m_LeftCamObj, HVRLayoutCore.m_RightCamObj })
+        {
+            Camera eye = eyeObject.GetComponent<Camera>();
+            Assert.Equal(~(1 << 5), eye.cullingMask);
+            Assert.Equal(CameraClearFlags.Color, eye.clearFlags);
+            Assert.Equal(Color.black, eye.backgroundColor);
+        }
         scene.Execute("look 1 1 0");
         scene.Execute("pause");
         Near(new Vector3(0.71f, 0.71f, 0f), HVRLayoutCore.m_CamCtrObj.forward);
