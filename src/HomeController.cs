@@ -347,22 +347,16 @@ public class HomeController : MonoBehaviour
         // Elapsed time is measured from wall-clock time, so a frame or pause delay does not make
         // the display drift.
         DateTime startTime = DateTime.Now;
-        DateTime currentTime = startTime;
-        TimeSpan span = currentTime - startTime;
-        float time = 0f;
-        string strTime = string.Empty;
         m_Title.text = ConnectAndroid.GetStringByName(ResourceUtils.PHONE_INCALL);
         while (true)
         {
-            currentTime = DateTime.Now;
-            span = currentTime - startTime;
-            time = (float)span.TotalSeconds;
+            float time = (float)(DateTime.Now - startTime).TotalSeconds;
             // At 3725 seconds this gives 1 hour, 2 minutes and 5 seconds, shown as 01:02:05; under
             // an hour only mm:ss is shown.
             int hour = (int)(time / 60 / 60);
             int minutes = (int)(time / 60) % 60;
             int seconds = (int)(time % 60);
-           strTime = hour == 0 ? string.Format("{0:00}:{1:00}", minutes, seconds) : string.Format("{0:00}:{1:00}:{2:00}", hour, minutes, seconds);
+            string strTime = hour == 0 ? string.Format("{0:00}:{1:00}", minutes, seconds) : string.Format("{0:00}:{1:00}:{2:00}", hour, minutes, seconds);
 			Debug.Log("CallingTimerCoroutine strTime = " + strTime);
 			m_Time.text = strTime;
             yield return new WaitForSeconds(1);
@@ -373,19 +367,13 @@ public class HomeController : MonoBehaviour
     private IEnumerator CallingTimerCrossCoroutine()
     {
         DateTime startTime = DateTime.Now;
-        DateTime currentTime = startTime;
-        TimeSpan span = currentTime - startTime;
-        float time = 0f;
-        float factor = 0f;
-        hoverImage.fillAmount = factor;
+        hoverImage.fillAmount = 0f;
         while (true)
         {
-            currentTime = DateTime.Now;
-            span = currentTime - startTime;
-            time = (float)span.TotalSeconds;
+            float time = (float)(DateTime.Now - startTime).TotalSeconds;
             // The ring fills from 0.06 to just under 0.94 every minute and then wraps; at 30
             // seconds the fill is 0.06 + 0.44 = 0.50.
-            factor = time % 60 / 60.0f * 0.88f;
+            float factor = time % 60 / 60.0f * 0.88f;
             hoverImage.fillAmount = 0.06f + factor;
 
             yield return null;
