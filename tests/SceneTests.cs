@@ -10,8 +10,8 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// One test a job of the scene, each on the example's scene as the example drives it.
-public class JobTests
+// Tests of the in-call scene, each on the example's scene as the example drives it.
+public class SceneTests
 {
     private Scene scene = Scene.Build();
 
